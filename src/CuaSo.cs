@@ -7,7 +7,7 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using System.Security.Principal;
-using System.Management.Automation;       // Power Shell
+using System.Management.Automation;       // PowerShell
 using System.Management.Automation.Runspaces;
 
 namespace KhamMay
@@ -35,7 +35,7 @@ namespace KhamMay
         public bool Admin;
     }
 
-    /// <summary>Cửa sổ: khám máy qua Power Shell, mỗi nhóm một thẻ.</summary>
+    /// <summary>Cửa sổ: khám máy qua PowerShell, mỗi nhóm một thẻ.</summary>
     public class CuaSo
     {
         public Window W = new Window { Title = "Khám máy" };
